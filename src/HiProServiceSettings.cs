@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+using HiProMonitor.SharedUtilities;
+
+namespace HiProMonitor.HiProMonitorService
+{
+    [Serializable]
+    public class HiProServiceSettings : ISerializable
+    {
+        private const string logFile = "hiprosettings.xml";
+        private const string hiproPath = "Hi-Pro";
+
+        private static string settingsFilePath;
+
+        /// <summary>
+        /// These defaults remain when the XML file or the serialized data lacks the element.
+        /// </summary>
+        private DeviceVersions preferredHiProVersion = DeviceVersions.Indeterminant;
+        private JalvetroTraceLevel logLevel = JalvetroTraceLevel.Warning;
+
+        /// <summary>
+        /// Resolves to CommonApplicationData\Hi-Pro, so the file is shared by all users on the
+        /// machine.
+        /// </summary>
+        private static readonly string DefaultLocalPrivatePath =
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), hiproPath);
+
+        public HiProServiceSettings()
+        {
+            settingsFilePath = Path.Combine(DefaultLocalPrivatePath, logFile);
+            if (!Directory.Exists(Path.GetDirectoryName(settingsFilePath)))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
+            }
+        }
+
+        /// <summary>
+        /// Only PreferredHiProVersion is restored here, so LogLevel keeps its Warning default. The
+        /// key must match the one written in GetObjectData.
+        /// </summary>
+        public HiProServiceSettings(SerializationInfo info, StreamingContext ctxt)
+        {
+            PreferredHiProVersion = (DeviceVersions)info.GetValue("PreferredHiProVersion", typeof(DeviceVersions));
+        }
+
+        public DeviceVersions PreferredHiProVersion
+        {
+            get { return preferredHiProVersion; }
+            set { preferredHiProVersion = value; }
+        }
+
+        public JalvetroTraceLevel LogLevel
+        {
+            get { return logLevel; }
+            set { logLevel = value; }
+        }
+
+        public static HiProServiceSettings LoadSettings()
+        {
+            // The path is static and set on first use, so LoadSettings can run before any instance
+            // exists.
+            if (settingsFilePath == null)
+            {
+                settingsFilePath = Path.Combine(DefaultLocalPrivatePath, logFile);
+                if (!Directory.Exists(Path.GetDirectoryName(settingsFilePath)))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
+                }
+            }
+
+            if (File.Exists(settingsFilePath))
+            {
+                HiProServiceSettings hiProServiceSettings;
+
+                XmlSerializer mySerializer = new XmlSerializer(typeof(HiProServiceSettings));
+                TextReader settingsFileReader = new StreamReader(settingsFilePath);
+                XmlReaderSettings readerSettings = new XmlReaderSettings();
+                // A settings file that contains a DTD makes the read throw instead of being
+                // parsed, and with no resolver nothing outside the file is fetched.
+                readerSettings.DtdProcessing = DtdProcessing.Prohibit;
+                readerSettings.XmlResolver = null;
+                XmlReader settingsXmlReader = XmlReader.Create(settingsFileReader, readerSettings);
+                // XmlSerializer builds the object through the public parameterless constructor,
+                // which also sets the static path. Only the public read/write properties are
+                // filled from the file.
+                hiProServiceSettings = (HiProServiceSettings)mySerializer.Deserialize(settingsXmlReader);
+                settingsFileReader.Close();
+
+                return hiProServiceSettings;
+            }
+
+            // Null means no settings file exists yet. Callers must handle this.
+            return null;
+        }
+
+        /// <summary>
+        /// Writes to the static path, which is set by the constructor or by LoadSettings. A null
+        /// argument writes nothing.
+        /// </summary>
+        public static void SaveSettings(HiProServiceSettings hiProServiceSettings)
+        {
+            if (hiProServiceSettings != null)
+            {
+                XmlSerializer mySerializer = new XmlSerializer(typeof(HiProServiceSettings));
+                TextWriter settingsFileWriter = new StreamWriter(settingsFilePath);
+
+                mySerializer.Serialize(settingsFileWriter, hiProServiceSettings);
+                settingsFileWriter.Close();
+            }
+        }
+
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("PreferredHiProVersion", PreferredHiProVersion);
+        }
+    }
+}
