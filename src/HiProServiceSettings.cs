@@ -17,7 +17,7 @@ namespace HiProMonitor.HiProMonitorService
         private static string settingsFilePath;
 
         /// <summary>
-        /// These defaults remain when the XML file or the serialized data lacks the element.
+        /// These defaults remain when the XML file lacks the element.
         /// </summary>
         private DeviceVersions preferredHiProVersion = DeviceVersions.Indeterminant;
         private JalvetroTraceLevel logLevel = JalvetroTraceLevel.Warning;
@@ -39,12 +39,12 @@ namespace HiProMonitor.HiProMonitorService
         }
 
         /// <summary>
-        /// Only PreferredHiProVersion is restored here, so LogLevel keeps its Warning default. The
-        /// key must match the one written in GetObjectData.
+        /// The keys must match the ones written in GetObjectData.
         /// </summary>
         public HiProServiceSettings(SerializationInfo info, StreamingContext ctxt)
         {
             PreferredHiProVersion = (DeviceVersions)info.GetValue("PreferredHiProVersion", typeof(DeviceVersions));
+            LogLevel = (JalvetroTraceLevel)info.GetValue("LogLevel", typeof(JalvetroTraceLevel));
         }
 
         public DeviceVersions PreferredHiProVersion
@@ -116,6 +116,7 @@ namespace HiProMonitor.HiProMonitorService
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("PreferredHiProVersion", PreferredHiProVersion);
+            info.AddValue("LogLevel", LogLevel);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceProcess;
 using HiProMonitor.SharedUtilities;
 using Xunit;
@@ -75,6 +76,22 @@ namespace HiProMonitor.HiProMonitorService.Tests
             File.WriteAllText(SettingsFile, "<?xml version=\"1.0\"?><!DOCTYPE HiProServiceSettings [<!ENTITY v \"HiPro\">]>"
                 + "<HiProServiceSettings><PreferredHiProVersion>&v;</PreferredHiProVersion></HiProServiceSettings>");
             Assert.ThrowsAny<InvalidOperationException>(() => HiProServiceSettings.LoadSettings());
+        }
+
+        [Fact]
+        public void SettingsRoundTripThroughBinaryFormatter()
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, new HiProServiceSettings
+            {
+                PreferredHiProVersion = DeviceVersions.HiProUsb,
+                LogLevel = JalvetroTraceLevel.Verbose
+            });
+            stream.Position = 0;
+            HiProServiceSettings copy = (HiProServiceSettings)formatter.Deserialize(stream);
+            Assert.Equal(DeviceVersions.HiProUsb, copy.PreferredHiProVersion);
+            Assert.Equal(JalvetroTraceLevel.Verbose, copy.LogLevel);
         }
 
         [Fact]
