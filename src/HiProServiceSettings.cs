@@ -77,18 +77,19 @@ namespace HiProMonitor.HiProMonitorService
                 HiProServiceSettings hiProServiceSettings;
 
                 XmlSerializer mySerializer = new XmlSerializer(typeof(HiProServiceSettings));
-                TextReader settingsFileReader = new StreamReader(settingsFilePath);
-                XmlReaderSettings readerSettings = new XmlReaderSettings();
-                // A settings file that contains a DTD makes the read throw instead of being
-                // parsed, and with no resolver nothing outside the file is fetched.
-                readerSettings.DtdProcessing = DtdProcessing.Prohibit;
-                readerSettings.XmlResolver = null;
-                XmlReader settingsXmlReader = XmlReader.Create(settingsFileReader, readerSettings);
-                // XmlSerializer builds the object through the public parameterless constructor,
-                // which also sets the static path. Only the public read/write properties are
-                // filled from the file.
-                hiProServiceSettings = (HiProServiceSettings)mySerializer.Deserialize(settingsXmlReader);
-                settingsFileReader.Close();
+                using (TextReader settingsFileReader = new StreamReader(settingsFilePath))
+                {
+                    XmlReaderSettings readerSettings = new XmlReaderSettings();
+                    // A settings file that contains a DTD makes the read throw instead of being
+                    // parsed, and with no resolver nothing outside the file is fetched.
+                    readerSettings.DtdProcessing = DtdProcessing.Prohibit;
+                    readerSettings.XmlResolver = null;
+                    XmlReader settingsXmlReader = XmlReader.Create(settingsFileReader, readerSettings);
+                    // XmlSerializer builds the object through the public parameterless constructor,
+                    // which also sets the static path. Only the public read/write properties are
+                    // filled from the file.
+                    hiProServiceSettings = (HiProServiceSettings)mySerializer.Deserialize(settingsXmlReader);
+                }
 
                 return hiProServiceSettings;
             }
@@ -106,10 +107,10 @@ namespace HiProMonitor.HiProMonitorService
             if (hiProServiceSettings != null)
             {
                 XmlSerializer mySerializer = new XmlSerializer(typeof(HiProServiceSettings));
-                TextWriter settingsFileWriter = new StreamWriter(settingsFilePath);
-
-                mySerializer.Serialize(settingsFileWriter, hiProServiceSettings);
-                settingsFileWriter.Close();
+                using (TextWriter settingsFileWriter = new StreamWriter(settingsFilePath))
+                {
+                    mySerializer.Serialize(settingsFileWriter, hiProServiceSettings);
+                }
             }
         }
 

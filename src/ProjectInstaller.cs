@@ -50,9 +50,11 @@ namespace HiProMonitor.HiProMonitorService
         void hiproServiceInstaller_AfterInstall(object sender, System.Configuration.Install.InstallEventArgs e)
         {
             //Start Service at Service Installation
-            ServiceController sc = new ServiceController(hiproServiceInstaller.ServiceName);
-            // Starts the service now instead of waiting for the next boot.
-            sc.Start();
+            using (ServiceController sc = new ServiceController(hiproServiceInstaller.ServiceName))
+            {
+                // Starts the service now instead of waiting for the next boot.
+                sc.Start();
+            }
         }
 
 
