@@ -11,7 +11,7 @@ namespace HiProMonitor.HiProMonitorService
     [Serializable]
     public class HiProServiceSettings : ISerializable
     {
-        private const string logFile = "hiprosettings.xml";
+        private const string settingsFileName = "hiprosettings.xml";
         private const string hiproPath = "Hi-Pro";
 
         private static string settingsFilePath;
@@ -26,12 +26,12 @@ namespace HiProMonitor.HiProMonitorService
         /// Resolves to CommonApplicationData\Hi-Pro, so the file is shared by all users on the
         /// machine.
         /// </summary>
-        private static readonly string DefaultLocalPrivatePath =
+        private static readonly string DefaultSettingsFolderPath =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), hiproPath);
 
         public HiProServiceSettings()
         {
-            settingsFilePath = Path.Combine(DefaultLocalPrivatePath, logFile);
+            settingsFilePath = Path.Combine(DefaultSettingsFolderPath, settingsFileName);
             if (!Directory.Exists(Path.GetDirectoryName(settingsFilePath)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
@@ -65,7 +65,7 @@ namespace HiProMonitor.HiProMonitorService
             // exists.
             if (settingsFilePath == null)
             {
-                settingsFilePath = Path.Combine(DefaultLocalPrivatePath, logFile);
+                settingsFilePath = Path.Combine(DefaultSettingsFolderPath, settingsFileName);
                 if (!Directory.Exists(Path.GetDirectoryName(settingsFilePath)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
